@@ -1,0 +1,59 @@
+using UnityEngine;
+
+/// <summary>
+/// Keys for localized text, not display text; each value must match its lookup key.
+/// </summary>
+public class LString
+{
+    public static string
+
+    PAUSE = "PAUSE",
+    INSTRUCTIONS = "INSTRUCTIONS",
+    INSTRUCTIONS_TEXT = "INSTRUCTIONS_TEXT",
+    CLOSE = "CLOSE",
+    UPGRADE = "UPGRADE",
+    CONGRATULATIONS = "CONGRATULATIONS",
+    STAY = "STAY",
+    MAX = "MAX",
+    OK = "OK",
+    MOVEMENT = "MOVEMENT",
+    PLAY = "PLAY",
+    WIN_X_TROPHY_TO_UNLOCK = "WIN_X_TROPHY_TO_UNLOCK",
+    UNDERGROUND = "UNDERGROUND",
+    CLUB = "CLUB",
+    TOURNAMENT = "TOURNAMENT",
+    CHAMPIONSHIP = "CHAMPIONSHIP",
+    UNLOCKED_IN_X = "UNLOCKED_IN_X",
+    X_WINS_TO_TROPHY = "X_WINS_TO_TROPHY",
+    ONEMOREWIN = "ONEMOREWIN",
+    UNLOCK = "UNLOCK",
+    LOCKED = "LOCKED",
+    ONE_CHANCE_ONLY = "ONE_CHANCE_ONLY",
+    POWER = "POWER",
+    DEFENSE = "DEFENSE",
+    HEALTH = "HEALTH",
+    REGENERATION = "REGENERATION",
+    FIGHT = "FIGHT",
+    FIGHT_OVER = "FIGHT_OVER",
+    TIME_OUT = "TIME_OUT",
+    WIN = "WIN",
+    LOSE = "LOSE",
+    YOU = "YOU",
+    CONTROLS_BTN_A = "CONTROLS_BTN_A",
+    CONTROLS_BTN_S = "CONTROLS_BTN_S",
+    CONTROLS_BTN_D = "CONTROLS_BTN_D",
+    STAT_POWER = "STAT_POWER",
+    STAT_DEFENSE = "STAT_DEFENSE",
+    STAT_HEALTH = "STAT_HEALTH",
+    STAT_REGEN = "STAT_REGEN",
+    PTS = "PTS",
+    FIGHT_MONEY = "FIGHT_MONEY",
+    HITS_LANDED = "HITS_LANDED",
+    HITS_BLOCKED = "HITS_BLOCKED",
+    COMBOS_LANDED = "COMBOS_LANDED",
+    KNOCKDOWNS = "KNOCKDOWNS",
+    CLAIM = "CLAIM",
+    TROPHY = "TROPHY",
+    PAY_X_TO_UNLOCK = "PAY_X_TO_UNLOCK",
+    WIN_X = "WIN_X";
+}
