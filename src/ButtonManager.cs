@@ -115,7 +115,7 @@ public class ButtonManager : MonoBehaviour
         GameManager.Instance.activeScreen = GameManager.Screens.GAME;
         _ui.VsScreen.SetActive(false);
         _ui.GameScreen.SetActive(true);
-        LevelManager.Instance.StartGame();
+        LevelManager.Instance.Restart();
     }
 
     /// <summary>
@@ -124,6 +124,7 @@ public class ButtonManager : MonoBehaviour
     /// </summary>
     public void EndGame()
     {
+        _ui.EndGameScreen.SetActive(false);
         if (GameManager.Instance.TrophyWon)
         {
             GameManager.Instance.TrophyWon = false;
@@ -134,7 +135,6 @@ public class ButtonManager : MonoBehaviour
             GameManager.Instance.activeScreen = GameManager.Screens.NEW_TROPHY;
             return;
         }
-        _ui.EndGameScreen.SetActive(false);
         LoadMainMenu();
     }
 

@@ -170,7 +170,7 @@ public class Character : MonoBehaviour
         isPlayingAnimation = true;
         UpdateAnimation(name, num);
     }
-    public void UpdateAnimation(string animationName, int num)
+    public void UpdateAnimation(string animationName, int num = -1)
     {
         // Skips a replay of the current animation, so a repeating hit name does not restart.
         if (this.db.animationName != animationName)

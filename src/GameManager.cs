@@ -65,7 +65,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public bool[] isUnlockedTournaments = { true, false, false, false };
     public int[] boxerStats = { 1, 1, 1, 1 };
-    private int[] trophiesNum;
+    private int[] trophiesNum = { 0, 0, 0 };
 
     private TimeSpan _remainingTime;
     /// <summary>
@@ -237,9 +237,8 @@ public class GameManager : MonoBehaviour
             if (num == 0)
             {
                 Coins += 500;
-                // UnlockTournament(2) runs only when slot 2 is already unlocked, so it only saves
-                // that state again.
-                if (isUnlockedTournaments[2])
+                // The club trophy opens the national tournament.
+                if (!isUnlockedTournaments[2])
                 {
                     UnlockTournament(2);
                 }

@@ -114,3 +114,11 @@ public class SetLocalizedText : MonoBehaviour
         }
     }
 }
+
+/// <summary>
+/// How SetLocalizedText cases its text; NONE keeps the text as written.
+/// </summary>
+public enum CASE_TYPE
+{
+    UPPER_FIRST, UPPER, LOWER, NONE
+}
