@@ -34,7 +34,7 @@ public abstract class GameTest : IDisposable
     {
         if (changes != null)
         {
-            Dictionary<string, string> save = (LaterLaunch + " " + changes).Split(' ').Select(p => p.Split('='))
+            Dictionary<string, string> save = (LaterLaunch + " " + changes).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('='))
                 .GroupBy(p => p[0]).ToDictionary(g => g.Key, g => g.Last()[1]);
             File.WriteAllLines("playerprefs.txt", save.Select(p => p.Key + "=" + p.Value));
         }
