@@ -148,9 +148,11 @@ public class Character : MonoBehaviour
         // Returns to the position cached in Start for a fresh round.
         maxHealth = health; transform.localPosition = spawnPos;
 
+        // A rival spawned since the last fight brings a new armature, which needs the listener too.
         if (db == null)
         {
             db = GetComponentInChildren<UnityArmatureComponent>();
+            db.AddDBEventListener(EventObject.LOOP_COMPLETE, OnAnimationComplete);
         }
         setAnimation("standing", false, false);
     }

@@ -61,6 +61,10 @@ public class RuleTests : GameTest
         float x = Rival.transform.position.x;
         Do("wait 0.5");
         Assert.True(Rival.transform.position.x < x - 100);
+        level.IsPaused = false;
+        Do("wait 1");
+        Assert.False(Rival.isWalking);
+        level.IsPaused = true;
 
         Rival.transform.localPosition = new Vector3(200, 0, 0);
         Assert.Contains(Enumerable.Range(0, 300), _ => level.damageOtherBoxer(Player, 1, false) && Rival.isKnocked);
