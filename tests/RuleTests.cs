@@ -124,23 +124,18 @@ public class RuleTests : GameTest
     [Fact]
     public void TheWinnerHasHealthAndAsManyHitsOrKnockedTheRivalOut()
     {
-        Launch();
-        StartFight(0);
-        LevelManager.Instance.IsPaused = true;
-        Rival.transform.localPosition = new Vector3(200, 0, 0);
-        Rival.hitsScore = 5;
-        Rival.health = 1;
-        LevelManager.Instance.damageOtherBoxer(Player, 1, false);
-        Assert.Contains("WonLose: \"You win\"", Do("wait 1.5"));
-
-        Launch();
-        StartFight(0);
-        LevelManager.Instance.IsPaused = true;
-        Rival.transform.localPosition = new Vector3(200, 0, 0);
-        Player.hitsScore = 5;
-        Player.health = 1;
-        LevelManager.Instance.damageOtherBoxer(Rival, 1, false);
-        Assert.Contains("WonLose: \"You lose\"", Do("wait 1.5"));
+        foreach ((bool playerHits, string result) in new[] { (true, "You win"), (false, "You lose") })
+        {
+            Launch();
+            StartFight(0);
+            LevelManager.Instance.IsPaused = true;
+            Rival.transform.localPosition = new Vector3(200, 0, 0);
+            Character knockedOut = playerHits ? Rival : Player;
+            knockedOut.hitsScore = 5;
+            knockedOut.health = 1;
+            LevelManager.Instance.damageOtherBoxer(LevelManager.Instance.getOtherBoxer(knockedOut), 1, false);
+            Assert.Contains("WonLose: \"" + result + "\"", Do("wait 1.5"));
+        }
 
         foreach ((int rivalHits, string result) in new[] { (3, "You lose"), (2, "You win") })
         {
