@@ -60,23 +60,27 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
-            GameObject copy = Copy(source, parent);
-            copy.SetActive(source.activeSelf);
-            return Match(original, source, copy);
+            return Instantiate(original, parent, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
-            GameObject copy = Copy(source, parent);
-            copy.transform.position = position;
-            copy.SetActive(source.activeSelf);
-            return Match(original, source, copy);
+            return Instantiate(original, parent, position);
         }
 
-        private static T Match<T>(T original, GameObject source, GameObject copy) where T : Object
+        /// <summary>
+        /// Copies the object's tree under parent, at position if one is given, and gives back the
+        /// copy of original: the GameObject, or its matching component.
+        /// </summary>
+        private static T Instantiate<T>(T original, Transform parent, Vector3? position) where T : Object
         {
+            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            GameObject copy = Copy(source, parent);
+            if (position.HasValue)
+            {
+                copy.transform.position = position.Value;
+            }
+            copy.SetActive(source.activeSelf);
             if (original is GameObject)
             {
                 return (T)(Object)copy;
