@@ -67,6 +67,7 @@ public static class GameScene
         Player player = playerObject.AddComponent<Player>();
         player.speed = 10;
         Character playerBoxer = Boxer(playerObject, RigidbodyType2D.Dynamic);
+        playerObject.GetComponent<Rigidbody2D>().drag = 0.5f;
         GameObject rivalObject = Node("Rival", ring, -400);
         rivalObject.layer = 9;
         Rival rival = rivalObject.AddComponent<Rival>();

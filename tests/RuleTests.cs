@@ -37,7 +37,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void AHitMissesOutOfReach_IsBlockedOrPassesABlock_KicksBackOrKnocksDown()
+    public void AHitMissesOutOfReach_IsBlockedOrPassesABlock_KicksBackOrKnocksDown_AndTheBoxersStopAtEachOther()
     {
         Launch();
         StartFight(0);
@@ -72,6 +72,12 @@ public class RuleTests : GameTest
         Do("wait 10");
         Assert.False(Rival.isKnocked);
         Assert.True(Rival.health > 0);
+
+        Rival.transform.localPosition = new Vector3(-400, 0, 0);
+        Do("press Left", "wait 6");
+        Assert.Equal(-200, Player.transform.position.x, 0.5f);
+        Assert.Matches("PlayerArmature x=-200 standing", Do("release Left", "wait 1"));
+        Assert.Matches("PlayerArmature x=\\d+ standing", Do("press Right", "wait 5", "release Right", "wait 1"));
     }
 
     [Fact]

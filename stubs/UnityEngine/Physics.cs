@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not the engine itself): 2D bodies that move by their velocity
-// each frame (no gravity, no collisions), circle colliders and the overlap query.
+// each frame, slowed by their drag, and are pushed back out along x where they overlap another
+// body (no gravity, no other collisions), circle colliders and the overlap query.
 using System.Linq;
 
 namespace UnityEngine
@@ -18,6 +19,7 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public RigidbodyType2D bodyType;
+        public float drag;
 
         /// <summary>
         /// An impulse on a body of mass 1 adds the force to the velocity.
@@ -25,6 +27,49 @@ namespace UnityEngine
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             velocity = new Vector2(velocity.x + force.x, velocity.y + force.y);
+        }
+
+        /// <summary>
+        /// A non-static body moves by its velocity; a Dynamic one is slowed by its drag first.
+        /// </summary>
+        internal void Move(float deltaTime)
+        {
+            if (bodyType == RigidbodyType2D.Dynamic)
+            {
+                velocity = velocity * (1 / (1 + drag * deltaTime));
+            }
+            if (bodyType != RigidbodyType2D.Static)
+            {
+                transform.position += (Vector3)velocity * deltaTime;
+            }
+        }
+
+        /// <summary>
+        /// A Dynamic body whose collider overlaps the other body's is moved back out along x to
+        /// touching distance and stops moving towards it.
+        /// </summary>
+        internal void MoveOutOf(Rigidbody2D other)
+        {
+            Collider2D own = GetComponent<Collider2D>();
+            Collider2D others = other.GetComponent<Collider2D>();
+            if (bodyType != RigidbodyType2D.Dynamic || other == this || own == null || others == null)
+            {
+                return;
+            }
+            Vector3 at = transform.position;
+            Vector3 from = other.transform.position;
+            float touching = own.Reach + others.Reach;
+            if (Vector2.Distance(at, from) >= touching)
+            {
+                return;
+            }
+            float side = at.x < from.x ? -1 : 1;
+            float dy = at.y - from.y;
+            transform.position = new Vector3(from.x + side * (float)System.Math.Sqrt(touching * touching - dy * dy), at.y, at.z);
+            if (velocity.x * side < 0)
+            {
+                velocity = new Vector2(0, velocity.y);
+            }
         }
     }
 
