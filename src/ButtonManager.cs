@@ -80,9 +80,9 @@ public class ButtonManager : MonoBehaviour
 
     public void Resume()
     {
-        // Resume does not set activeScreen back to GAME; only Back does.
         Time.timeScale = 1;
         LevelManager.Instance.IsPaused = false;
+        GameManager.Instance.activeScreen = GameManager.Screens.GAME;
         _ui.animationsFolder.SetActive(true);
         _ui.PauseScreen.SetActive(false);
     }
@@ -210,6 +210,7 @@ public class ButtonManager : MonoBehaviour
             Time.timeScale = 1;
             LevelManager.Instance.IsPaused = false;
             _ui.PauseScreen.SetActive(false);
+            _ui.animationsFolder.SetActive(true);
             _ui.GameScreen.SetActive(true);
             GameManager.Instance.activeScreen = GameManager.Screens.GAME;
         }

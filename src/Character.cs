@@ -143,6 +143,8 @@ public class Character : MonoBehaviour
         hitsScore = 0;
         hitsLanded = 0;
         hitsBlocked = 0;
+        combosLanded = 0;
+        knockedDownNum = 0;
         // Must follow stat setup, since getHealth reads the health level.
         health = BoxerStats.getHealth(this);
         // Returns to the position cached in Start for a fresh round.
@@ -174,8 +176,9 @@ public class Character : MonoBehaviour
     }
     public void UpdateAnimation(string animationName, int num = -1)
     {
-        // Skips a replay of the current animation, so a repeating hit name does not restart.
-        if (this.db.animationName != animationName)
+        // Skips a replay of the current looping animation, so walking or standing asked for every
+        // frame does not restart; a one-shot such as a repeated hit always plays again.
+        if (this.db.animationName != animationName || num > 0)
         {
             this.db.animationName = animationName;
             // num is the play count: -1 loops, 1 plays once.

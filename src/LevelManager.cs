@@ -286,16 +286,14 @@ public class LevelManager : MonoBehaviour
                     break;
                 case TypesOfTournament.CHAMPIONSHIP:
                     type = 2;
-                    // A championship loss resets its streak and starts the cooldown again. It
-                    // returns before the END_GAME screen is set, the coins are saved and the
-                    // ambience stops.
+                    // A championship loss resets its streak and starts the cooldown again.
                     if (!win)
                     {
                         GameManager.Instance.ResetWinStrike(type);
                         GameManager.Instance.SetChampReady(false);
                         GameManager.Instance.LastTime = System.DateTime.Now;
                         SaveSystem.instance.SetLastTime(GameManager.Instance.LastTime);
-                        return;
+                        break;
                     }
                     break;
                 default:
@@ -534,13 +532,13 @@ public class LevelManager : MonoBehaviour
                     numMicroAnimations = 2;
                 }
                 StartCoroutine("ShakeScreen");
-                boxer.knockedDownNum = Random.Range(0, numMicroAnimations) + 1;
-                string animName = (boxer.isPlayer) ? "stroke_down" : "stroke_down" + numMicroAnimations;
+                int microAnimation = Random.Range(0, numMicroAnimations) + 1;
+                string animName = (boxer.isPlayer) ? "stroke_down" : "stroke_down" + microAnimation;
                 boxer.setAnimation(animName, false, true);
                 knockDownCounterValue = 0;
                 // The count target is 4 to 8, since Random.Range excludes the int maximum.
                 knockDownCounterValueDest = 4 + Random.Range(0, 5);
-                StartCoroutine("UpdateCounting", numMicroAnimations);
+                StartCoroutine("UpdateCounting", microAnimation);
                 break;
             default:
                 break;
@@ -575,8 +573,7 @@ public class LevelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shakes the ring for 0.8 seconds. If paused, it stops at once and leaves the ring where the
-    /// last shake put it.
+    /// Shakes the ring for 0.8 seconds. If paused, it stops at once and puts the ring back.
     /// </summary>
     IEnumerator ShakeScreen()
     {
@@ -590,6 +587,7 @@ public class LevelManager : MonoBehaviour
         {
             if(IsPaused)
             {
+                screenRing.transform.position = initialPosition;
                 yield break;
             }
             screenRing.transform.position = Random.insideUnitSphere * shakeAmount + initialPosition;

@@ -49,11 +49,12 @@ public class Rival : MonoBehaviour {
         if (behavData.delay <= 0) {
             GetMovementFunc(behavData.actualMove.move);
             behavData.actualMoveIdx++;
-            // The position within the batch is compared with the moves still queued. Once it
-            // reaches that count, the next call dequeues a fresh move.
+            // The position within the batch is compared with the moves still queued. Below that
+            // count the next queued move is taken at once; otherwise the next call dequeues one.
             if (behavData.actualMoveIdx >= behavData.moves.Count) {
                 behavData.actualMove = null;
             } else {
+                behavData.actualMove = behavData.moves.Dequeue();
                 behavData.delay = behavData.actualMove.delay;
             }
             return;
@@ -109,11 +110,13 @@ public class Rival : MonoBehaviour {
             case MoveType.WalkLeft:
                 walk = true;
                 // The coroutine is started by name, so renaming Move breaks this without a compile
-                // error.
+                // error. A walk still running is stopped first, so two never move the boxer.
+                StopCoroutine("Move");
                 StartCoroutine("Move", -speed);
                 break;
             case MoveType.WalkRight:
                 walk = true;
+                StopCoroutine("Move");
                 StartCoroutine("Move", speed);
                 break;
         }
@@ -174,7 +177,7 @@ public class Rival : MonoBehaviour {
 
     /// <summary>
     /// Walks for up to moveTime seconds at moveSpeed units per second, stopping early when walk is
-    /// cleared or the player is within maxDistance.
+    /// cleared or, walking in, the player is within maxDistance.
     /// </summary>
     public IEnumerator Move(float moveSpeed) {
         walk = true;
@@ -186,7 +189,7 @@ public class Rival : MonoBehaviour {
             time -= Time.deltaTime;
 
             // The check runs after the step, so at least one frame of movement always happens.
-            if (!walk || Vector3.Distance(LevelManager.Instance.player.transform.position, transform.position) < maxDistance) {
+            if (!walk || (moveSpeed > 0 && Vector3.Distance(LevelManager.Instance.player.transform.position, transform.position) < maxDistance)) {
                 break;
             }
             yield return null;
@@ -258,8 +261,7 @@ public class Rival : MonoBehaviour {
     public void initBehavData() {
         behavData = new BehavData();
         behavData.moves = new Queue<Moves>();
-        behavData.actualMove = new Moves(MoveType.WalkRight, 0.001f);
-        behavData.moves.Enqueue(behavData.actualMove);
+        behavData.moves.Enqueue(new Moves(MoveType.WalkRight, 0.001f));
         behavData.delay = 0;
     }
 
@@ -322,7 +324,7 @@ public class Rival : MonoBehaviour {
             }
             behavData.moves.Enqueue(new Moves(MoveType.Upper, 0.0f));
             behavData.moves.Enqueue(new Moves(MoveType.Down, 0.4f));
-            behavData.moves.Enqueue(new Moves(MoveType.Upper, 4f));
+            behavData.moves.Enqueue(new Moves(MoveType.Upper, 0.4f));
             return;
         }
     }

@@ -155,6 +155,7 @@ public class JobTests : GameTest
         screen = Do("key Escape", "wait 3");
         Assert.DoesNotContain("PauseScreen", screen);
         Assert.Equal("Time: \"57\"", Line(screen, "Time"));
+        Assert.Contains("HitText(Clone)", Do("press C", "release C"));
         Assert.Contains("PauseScreen", Do("focus true"));
         Assert.DoesNotContain("PauseScreen", Do("tap Resume"));
         Assert.Equal("Time: \"60\"", Line(Do("tap Pause", "tap Restart"), "Time"));
@@ -168,6 +169,7 @@ public class JobTests : GameTest
     {
         Launch("statDefense=1000 tournament_1=1 strike_0=9");
         StartFight(1);
+        LevelManager.Instance.boxers[0].combosLanded = 1;
         string screen = Do("press B", "wait 61");
         Assert.Contains("WonLose: \"You win\"", screen);
         int payout = int.Parse(Line(screen, "Total").Split('+', '$')[1]);
@@ -183,6 +185,7 @@ public class JobTests : GameTest
         screen = Do("tap Play0", "wait 2.1");
         Assert.Equal("Time: \"60\"", Line(screen, "Time"));
         Assert.Equal("PlayerHPBar 1.00", Line(screen, "PlayerHPBar"));
+        Assert.Equal(0, LevelManager.Instance.boxers[0].combosLanded);
         Assert.DoesNotContain("EndGameScreen", screen);
         for (int i = 0; i < 40 && Line(screen, "PlayerScore") == "PlayerScore: \"0\""; i++)
         {

@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using BehavData = Rival.BehavData;
+using Move = Rival.Moves;
+using MoveType = Rival.MoveType;
 
 /// <summary>
 /// The rules that the jobs rest on, on the scene's own objects.
@@ -37,7 +41,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void AHitMissesOutOfReach_IsBlockedOrPassesABlock_KicksBackOrKnocksDown_AndTheBoxersStopAtEachOther()
+    public void AHitMissesOutOfReach_IsBlockedOrPassesABlock_KicksBackOrKnocksDownWithoutCountingItForTheDowned_AndTheBoxersStopAtEachOther()
     {
         Launch();
         StartFight(0);
@@ -67,6 +71,9 @@ public class RuleTests : GameTest
         level.IsPaused = true;
 
         Rival.transform.localPosition = new Vector3(200, 0, 0);
+        Assert.Contains(Enumerable.Range(0, 300), _ => level.damageOtherBoxer(Rival, 1, false) && Player.isKnocked);
+        Assert.Equal(0, Player.knockedDownNum);
+        Do("wait 10");
         Assert.Contains(Enumerable.Range(0, 300), _ => level.damageOtherBoxer(Player, 1, false) && Rival.isKnocked);
         Assert.Contains("Counting <count1>", Do());
         Do("wait 10");
@@ -97,7 +104,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void ATripleComboFallsBackToADoubleUnder17EnergyAndNeedsAt9()
+    public void ATripleComboFallsBackToADoubleUnder17EnergyAndNeedsAt9_AHitHeldPastItsAnimationCanFollowAtOnce()
     {
         Launch();
         StartFight(0);
@@ -109,6 +116,30 @@ public class RuleTests : GameTest
             Player.BoxerMoveCombo(false, 3);
             Assert.Equal(left, Player.energy);
         }
+
+        // A's release and the next press arrive in one frame, with no frame between them.
+        Do("wait 0.6");
+        for (int i = 0; i < 6; i++)
+        {
+            Player.energy = 6;
+            LevelManager.Instance.player.Attack();
+            Assert.Equal(4, Player.energy);
+            Do("wait 0.6");
+            LevelManager.Instance.player.ReleaseAttack();
+        }
+    }
+
+    [Fact]
+    public void TheRivalRunsEachQueuedMoveOnce_RetreatsWithinReach_AndWalksOneWalkAtATime()
+    {
+        Launch();
+        StartFight(0);
+        Rival.transform.localPosition = new Vector3(200, 0, 0);
+        Rival.GetComponent<Rival>().behavData = new BehavData { moves = new Queue<Move>(new[] { new Move(MoveType.Upper, 0), new Move(MoveType.WalkLeft, 0), new Move(MoveType.WalkLeft, 0.5f), new Move(MoveType.EnterBlock, 5) }) };
+        Do("wait 0.1");
+        Assert.Equal(1, Rival.hitsScore);
+        Do("wait 0.9");
+        Assert.Equal(-95, Rival.transform.position.x, 10f);
     }
 
     [Fact]
@@ -199,9 +230,12 @@ public class RuleTests : GameTest
         StartFight(3);
         Rival.GetComponent<Rival>().enabled = false;
         Rival.hitsScore = 1;
-        Assert.Contains("WonLose: \"You lose\"", Do("wait 61"));
+        string screen = Do("wait 61");
+        Assert.Contains("WonLose: \"You lose\"", screen);
+        Assert.Equal("Ambience: ambience stopped", Line(screen, "Ambience"));
+        Assert.DoesNotContain("PauseScreen", Do("key Escape"));
         Assert.Equal(DateTime.Now.Year.ToString(), Saved("lastYear"));
-        string screen = Do("tap Claim", "tap Tournaments");
+        screen = Do("tap Claim", "tap Tournaments");
         Assert.Equal("Play3 [button, off]", Line(screen, "Play3"));
         Assert.Matches("Strike: \"Unlocked in 4:59:5\\d\"", screen);
     }

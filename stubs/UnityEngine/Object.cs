@@ -282,6 +282,11 @@ namespace UnityEngine
             return PlayerLoop.StartCoroutine(this, methodName, new[] { value });
         }
 
+        public void StopCoroutine(string methodName)
+        {
+            PlayerLoop.StopCoroutine(this, methodName);
+        }
+
         public void Invoke(string methodName, float time)
         {
             PlayerLoop.Invoke(this, methodName, time);
