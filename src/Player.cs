@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 #region NPC/Player CLASS
 // La classe Player gestisce la navigazione del nostro pg in scena
