@@ -71,7 +71,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Championship cooldown of five hours, counted from LastTime.
     /// </summary>
-    public TimeSpan _wheelWaitingTime = new TimeSpan(0, 5, 0, 0);
+    public TimeSpan _champWaitingTime = new TimeSpan(0, 5, 0, 0);
     private Coroutine timeCoroutine;
 
     private bool isChampReady;
@@ -304,7 +304,7 @@ public class GameManager : MonoBehaviour
     IEnumerator UpdateTime()
     {
         TimeSpan _timePassed = System.DateTime.Now - _lastTime;
-        _remainingTime = _wheelWaitingTime - _timePassed;
+        _remainingTime = _champWaitingTime - _timePassed;
         _ui.SetChampionshipReady(false);
         if (_remainingTime <= TimeSpan.Zero)
         {
