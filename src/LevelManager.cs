@@ -219,7 +219,6 @@ public class LevelManager : MonoBehaviour
         Character knockedDownBoxer = getKnockedDownBoxer();
         _ui.updateBoxerUI(knockedDownBoxer);
 
-        Character boxer = getKnockedDownBoxer();
         while (knockDownCounterValue < knockDownCounterValueDest && !hasEnded)
         {
             //update counting number to show
@@ -232,19 +231,19 @@ public class LevelManager : MonoBehaviour
 
             yield return new WaitForSeconds(1);
 
-            string animationToChange = (boxer.isPlayer) ? "stroke_down_count" : "stroke_down" + stroke + "_counting";
-            boxer.setAnimation(animationToChange, false, false);
+            string animationToChange = (knockedDownBoxer.isPlayer) ? "stroke_down_count" : "stroke_down" + stroke + "_counting";
+            knockedDownBoxer.setAnimation(animationToChange, false, false);
         }
         
         if (knockedDownBoxer.health > 0)
         {
-            string animationToChange = (boxer.isPlayer) ? "stroke_down_count_up" : "stroke_down" + stroke + "_count_up";
-            boxer.setAnimation(animationToChange, false, true);
+            string animationToChange = (knockedDownBoxer.isPlayer) ? "stroke_down_count_up" : "stroke_down" + stroke + "_count_up";
+            knockedDownBoxer.setAnimation(animationToChange, false, true);
             yield return new WaitForSeconds(1);
-            boxer.isKnocked = false;
+            knockedDownBoxer.isKnocked = false;
         }
         else {
-            boxer.setAnimation("stroke_down_lose", false, true);
+            knockedDownBoxer.setAnimation("stroke_down_lose", false, true);
             EndGame();
         }
         gameCounting = false;
