@@ -165,24 +165,24 @@ public class Character : MonoBehaviour
 
     public void setAnimation(string name, bool b, bool playOnce)
     {
-        int num = -1;
+        int playTimes = -1;
         if (playOnce)
         {
-            num = 1;
+            playTimes = 1;
         }
 
         isPlayingAnimation = true;
-        UpdateAnimation(name, num);
+        UpdateAnimation(name, playTimes);
     }
-    public void UpdateAnimation(string animationName, int num = -1)
+    public void UpdateAnimation(string animationName, int playTimes = -1)
     {
         // Skips a replay of the current looping animation, so walking or standing asked for every
         // frame does not restart; a one-shot such as a repeated hit always plays again.
-        if (this.db.animationName != animationName || num > 0)
+        if (this.db.animationName != animationName || playTimes > 0)
         {
             this.db.animationName = animationName;
-            // num is the play count: -1 loops, 1 plays once.
-            this.db.animation.FadeIn(animationName, 0.002f, num);
+            // playTimes: -1 loops, 1 plays once.
+            this.db.animation.FadeIn(animationName, 0.002f, playTimes);
         }
     }
 

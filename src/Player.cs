@@ -80,9 +80,9 @@ public class Player : MonoBehaviour
         UpdateAnimation("walking", -1);
     }
 
-    private void UpdateAnimation(string animationName, int num)
+    private void UpdateAnimation(string animationName, int playTimes)
     {
-        _character.UpdateAnimation(animationName, num);
+        _character.UpdateAnimation(animationName, playTimes);
     }
 
     public void Attack()
