@@ -286,8 +286,8 @@ public class Rival : MonoBehaviour {
     /// </summary>
     public void boxerMovesUnderground() {
         Character boxerC = GetComponent<Character>();
-        Character boxer2 = LevelManager.Instance.getOtherBoxer(boxerC);
-        if (Vector2.Distance(boxerC.transform.position, boxer2.transform.position) > maxDistance) {
+        Character otherBoxer = LevelManager.Instance.getOtherBoxer(boxerC);
+        if (Vector2.Distance(boxerC.transform.position, otherBoxer.transform.position) > maxDistance) {
             behavData.moves.Enqueue(new Moves(MoveType.WalkRight, 0.5f));
             return;
         }
@@ -335,9 +335,9 @@ public class Rival : MonoBehaviour {
     /// </summary>
     public void boxerMovesClub() {
         Character boxerC = GetComponent<Character>();
-        Character boxer2 = LevelManager.Instance.getOtherBoxer(boxerC);
+        Character otherBoxer = LevelManager.Instance.getOtherBoxer(boxerC);
 
-        if (Vector2.Distance(boxerC.transform.position, boxer2.transform.position) > maxDistance) {
+        if (Vector2.Distance(boxerC.transform.position, otherBoxer.transform.position) > maxDistance) {
             behavData.moves.Enqueue(new Moves(MoveType.WalkRight, 0.5f));
             return;
         }
@@ -382,8 +382,8 @@ public class Rival : MonoBehaviour {
     /// </summary>
     public void boxerMovesTournament() {
         Character boxerC = GetComponent<Character>();
-        Character boxer2 = LevelManager.Instance.getOtherBoxer(boxerC);
-        float distance = Vector2.Distance(boxerC.transform.position, boxer2.transform.position);
+        Character otherBoxer = LevelManager.Instance.getOtherBoxer(boxerC);
+        float distance = Vector2.Distance(boxerC.transform.position, otherBoxer.transform.position);
         float boxerEnergy = boxerC.energy;
         double mediumEnergy = BoxerStats.MAX_ENERGY * 0.2;
         double highEnergy = BoxerStats.MAX_ENERGY * 0.5;
@@ -445,8 +445,8 @@ public class Rival : MonoBehaviour {
     /// </summary>
     public void boxerMovesChampionship() {
         Character boxerC = GetComponent<Character>();
-        Character boxer2 = LevelManager.Instance.getOtherBoxer(boxerC);
-        float distance = Vector2.Distance(boxerC.transform.position, boxer2.transform.position);
+        Character otherBoxer = LevelManager.Instance.getOtherBoxer(boxerC);
+        float distance = Vector2.Distance(boxerC.transform.position, otherBoxer.transform.position);
         float boxerEnergy = boxerC.energy;
         double mediumEnergy = BoxerStats.MAX_ENERGY * 0.3;
         double highEnergy = BoxerStats.MAX_ENERGY * 0.5;
@@ -471,14 +471,14 @@ public class Rival : MonoBehaviour {
             return;
         }
         // A blocking opponent always gets a single down attack.
-        if (boxer2.isBlocking) {
+        if (otherBoxer.isBlocking) {
             generateDownAttack();
             return;
         }
 
         // Blocks 40.1% of the time while the other boxer attacks. Otherwise it falls through to a
         // roughly even split of combo and attack.
-        if (boxer2.isAttacking && Random.Range(0, 1000) <= 400) {
+        if (otherBoxer.isAttacking && Random.Range(0, 1000) <= 400) {
             behavData.moves.Enqueue(new Moves(MoveType.EnterBlock, 0));
             return;
         }
